@@ -327,7 +327,7 @@ public abstract class ParserAzimuth
         int h1 = (int)val - day * 86400;
         // Shifts the day count so the civil-date arithmetic below, which treats March as the first
         // month, lands on 2000-01-01 for an input of 0.
-        day += 731000;
+        day += 730426;
 
         int century = (4 * day - 1) / 146097;
         int d = (4 * day - 1 - 146097 * century) / 4;

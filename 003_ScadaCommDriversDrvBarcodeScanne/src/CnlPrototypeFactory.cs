@@ -1,5 +1,5 @@
 using Scada.Comm.Devices;
-using Scada.Data.Entities;
+using Scada.Data.Const;
 using Scada.Lang;
 
 namespace Scada.Comm.Drivers.DrvBarcodeScanner

@@ -1,6 +1,4 @@
 using Scada.Comm.Devices;
-using Scada.Data.Entities;
-using Scada.Data.Tables;
 using System.Collections.Generic;
 
 namespace Scada.Comm.Drivers.DrvIgla

@@ -10,7 +10,6 @@
 using System;
 using Scada.Comm.Devices;
 using Scada.Comm.Drivers.DrvS2000PP.Config;
-using Scada.Data.Entities;
 using Scada.Data.Models;
 
 namespace Scada.Comm.Drivers.DrvS2000PP

@@ -424,7 +424,7 @@ internal class DevAzimuth51ProLogic : DeviceLogic
 
             // Other message types are still routed, read and checked, but no acknowledgement is
             // sent for them.
-            if (packetHeader.MsgType != MessageType.NavReport)
+            if (packetHeader.MsgType != MsgType.NavRep)
             {
                 Log.WriteLine(Locale.IsRussian ?
                     "Сообщения типа {0} не поддерживаются" :
@@ -506,7 +506,7 @@ internal class DevAzimuth51ProLogic : DeviceLogic
                         requestOK = true;
 
                         // разбор данных
-                        if (packetHeader.MsgType == MessageType.NavReport)
+                        if (packetHeader.MsgType == MsgType.NavRep)
                         {
                             // A parse failure is logged but still acknowledged, because the
                             // checksum has already passed.

@@ -8,7 +8,6 @@ using Scada.Comm.Config;
 using Scada.Comm.Devices;
 using Scada.Comm.Drivers.DrvS2000PP.Config;
 using Scada.Comm.Drivers.DrvS2000PP.View.Forms;
-using Scada.Data.Entities;
 using Scada.Data.Models;
 using System.Collections.Generic;
 using System.IO;
