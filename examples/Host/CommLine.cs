@@ -92,7 +92,17 @@ namespace Scada.Host
             if (deviceLogic == null)
                 Log.WriteLine("Нет устройств, поддерживающих ведомый режим");
             else
-                deviceLogic.ReceiveIncomingRequest(conn, args);
+            {
+                try
+                {
+                    deviceLogic.ReceiveIncomingRequest(conn, args);
+                }
+                catch (Exception ex)
+                {
+                    Log.WriteLine("Ошибка при приёме входящего запроса: " + ex.Message);
+                    args.HasError = true;
+                }
+            }
 
             return args;
         }
@@ -104,7 +114,14 @@ namespace Scada.Host
         {
             foreach (DeviceLogic deviceLogic in Devices)
             {
-                deviceLogic.Session();
+                try
+                {
+                    deviceLogic.Session();
+                }
+                catch (Exception ex)
+                {
+                    Log.WriteLine("Ошибка при выполнении сеанса связи с {0}: {1}", deviceLogic.Title, ex.Message);
+                }
             }
         }
 
