@@ -135,12 +135,12 @@ public class AzimuthLogicTests
     [Fact]
     public void LostLink_InvalidatesCurrentData()
     {
-        Start("GSM", curDataAge: "1");
+        Start("GSM", curDataAge: "2");
         Send(GsmPacket(66051, TimeSpan.Zero), out _);
         test.Line.RunSessions();
         Assert.Equal(1, test.Device.DeviceData.Get("S").Stat);
 
-        Thread.Sleep(1100);
+        Thread.Sleep(2100);
         test.Line.RunSessions();
         Assert.Equal(0, test.Device.DeviceData.Get("S").Stat);
         Assert.Equal(Comm.Devices.DeviceStatus.Error, test.Device.DeviceStatus);

@@ -267,7 +267,19 @@ namespace Scada.Host
 
             if (settings.ShowProps && deviceView.CanShowProperties)
             {
-                Application.EnableVisualStyles();
+                // Mono scales the designer's forms to its default font and then clips the text of
+                // their buttons; one point more lets it draw them.
+                HashSet<Form> enlargedForms = [];
+                System.Windows.Forms.Timer fontTimer = new() { Interval = 50, Enabled = true };
+                fontTimer.Tick += (sender, e) =>
+                {
+                    foreach (Form form in Application.OpenForms)
+                    {
+                        if (enlargedForms.Add(form))
+                            form.Font = new Font(form.Font.FontFamily, form.Font.Size + 1);
+                    }
+                };
+
                 Console.WriteLine("Свойства изменены: " + (deviceView.ShowProperties() ? "да" : "нет"));
                 PrintPollingOptions(deviceConfig.PollingOptions);
                 PrintCnlPrototypes(deviceView);

@@ -77,6 +77,15 @@ public partial class FrmDeviceConfig : Form
         colNumElemType.DisplayMember = nameof(KeyValuePair<object, object>.Value);
         colNumElemType.ValueMember = nameof(KeyValuePair<object, object>.Key);
         colNumElemType.DataSource = numElemTypes;
+
+        // Mono binds the columns only to a source that already holds its items, so the grids are
+        // bound again now that they do.
+        foreach (DataGridView dgv in new[] { dgvZone, dgvSection, dgvRelay, dgvNumElem })
+        {
+            object dataSource = dgv.DataSource;
+            dgv.DataSource = null;
+            dgv.DataSource = dataSource;
+        }
     }
 
     /// <summary>
