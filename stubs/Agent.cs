@@ -22,7 +22,7 @@ namespace Scada.Protocol
     /// Specifies the folders of an application.
     /// <para>Определяет папки приложения.</para>
     /// </summary>
-    public enum AppFolder { Config, Log, Cmd }
+    public enum AppFolder { Log }
 
     /// <summary>
     /// Represents a path relative to an instance folder.
@@ -71,13 +71,7 @@ namespace Scada.Agent
         /// </summary>
         public bool ReadTextFile(RelativePath relativePath, ref DateTime age, out ICollection<string> lines)
         {
-            string dir = relativePath.AppFolder switch
-            {
-                AppFolder.Config => appDirs.ConfigDir,
-                AppFolder.Cmd => appDirs.CmdDir,
-                _ => appDirs.LogDir
-            };
-            FileInfo fileInfo = new(Path.Combine(dir, relativePath.Path));
+            FileInfo fileInfo = new(Path.Combine(appDirs.LogDir, relativePath.Path));
 
             if (!fileInfo.Exists)
                 throw new FileNotFoundException("Файл не найден.", fileInfo.FullName);

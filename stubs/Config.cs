@@ -45,7 +45,7 @@ namespace Scada.Lang
         /// <summary>
         /// Gets a value indicating whether the language is Russian.
         /// </summary>
-        public static bool IsRussian { get; set; } = true;
+        public static bool IsRussian => true;
     }
 
     /// <summary>

@@ -23,8 +23,6 @@ namespace Scada.Data.Models
     {
         public double Val { get; set; } = val;
         public int Stat { get; set; } = stat;
-
-        public override string ToString() => $"{Val} ({Stat})";
     }
 
     /// <summary>
@@ -45,7 +43,6 @@ namespace Scada.Data.Models
     /// </summary>
     public enum EventTextFormat
     {
-        Full,
         AsIs
     }
 

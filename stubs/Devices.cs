@@ -208,16 +208,12 @@ namespace Scada.Comm.Devices
         private readonly List<DeviceTag> tags = [];
         private readonly Dictionary<string, DeviceTag> tagsByCode = [];
 
-        public List<TagGroup> TagGroups { get; } = [];
         public bool FlattenGroups { get; set; }
         public int Count => tags.Count;
-        public DeviceTag this[int index] => tags[index];
         public DeviceTag this[string code] => tagsByCode[code];
 
         public void AddGroup(TagGroup tagGroup)
         {
-            TagGroups.Add(tagGroup);
-
             foreach (DeviceTag tag in tagGroup.DeviceTags)
             {
                 tag.Index = tags.Count;

@@ -36,8 +36,7 @@ namespace Scada.Forms.Forms
             Button btnCancel = new() { Text = "Отмена", DialogResult = DialogResult.Cancel, Dock = DockStyle.Right };
             Panel pnlBottom = new() { Dock = DockStyle.Bottom, Height = 30 };
             pnlBottom.Controls.AddRange([btnOK, btnCancel]);
-            PropertyGrid = new PropertyGrid { Dock = DockStyle.Fill };
-            Controls.AddRange([PropertyGrid, pnlBottom]);
+            Controls.AddRange([propertyGrid, pnlBottom]);
             AcceptButton = btnOK;
             CancelButton = btnCancel;
             Text = "Опции";
@@ -45,18 +44,15 @@ namespace Scada.Forms.Forms
             StartPosition = FormStartPosition.CenterParent;
         }
 
-        /// <summary>
-        /// Gets the grid that edits the options.
-        /// </summary>
-        public PropertyGrid PropertyGrid { get; }
+        private readonly PropertyGrid propertyGrid = new() { Dock = DockStyle.Fill };
 
         /// <summary>
         /// Gets or sets the edited options.
         /// </summary>
         public object Options
         {
-            get => PropertyGrid.SelectedObject;
-            set => PropertyGrid.SelectedObject = value;
+            get => propertyGrid.SelectedObject;
+            set => propertyGrid.SelectedObject = value;
         }
     }
 }
