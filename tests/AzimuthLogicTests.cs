@@ -2,7 +2,6 @@ using Scada.Comm.Channels;
 using Scada.Comm.Drivers.DrvAzimuth.Protocol;
 using Scada.Comm.Drivers.DrvAzimuth51Pro.Logic;
 using Scada.Data.Models;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Xunit;
@@ -28,11 +27,9 @@ public class AzimuthLogicTests
     /// </summary>
     private string Send(byte[] packet, out IncomingRequestArgs args)
     {
-        TcpListener listener = new(IPAddress.Loopback, 0);
-        listener.Start();
-        using TcpClient tracker = new("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-        using TcpClient server = listener.AcceptTcpClient();
-        listener.Stop();
+        (TcpClient Client, TcpClient Server) pair = TestLine.ConnectPair();
+        using TcpClient tracker = pair.Client;
+        using TcpClient server = pair.Server;
         tracker.GetStream().Write(packet, 0, packet.Length);
         args = test.Line.ReceiveIncomingRequest(new TcpConnection(server));
         tracker.ReceiveTimeout = 300;

@@ -31,10 +31,7 @@ internal class TestLine
 {
     public TestLine(Func<ICommContext, DriverLogic> createDriver, params DeviceConfig[] devices)
     {
-        AppDirs = new AppDirs(Path.Combine(Path.GetTempPath(), "scada-test-" + Guid.NewGuid().ToString("N")));
-        Directory.CreateDirectory(AppDirs.LogDir);
-        Directory.CreateDirectory(AppDirs.CmdDir);
-        Directory.CreateDirectory(AppDirs.ConfigDir);
+        AppDirs = NewAppDirs();
         DriverLogic driver = createDriver(new CommContext(AppDirs));
         Line = new CommLine(LineConfig, Log);
         Devices = devices.Select(d => Line.AddDevice(driver, d)).ToArray();
@@ -47,6 +44,22 @@ internal class TestLine
     public DeviceLogic[] Devices { get; }
     public DeviceLogic Device => Devices[0];
 
+    public static AppDirs NewAppDirs() =>
+        Program.CreateAppDirs(Path.Combine(Path.GetTempPath(), "scada-test-" + Guid.NewGuid().ToString("N")));
+
+    /// <summary>
+    /// Connects a client to a server socket on a free local port.
+    /// </summary>
+    public static (TcpClient Client, TcpClient Server) ConnectPair()
+    {
+        TcpListener listener = new(IPAddress.Loopback, 0);
+        listener.Start();
+        TcpClient client = new("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+        TcpClient server = listener.AcceptTcpClient();
+        listener.Stop();
+        return (client, server);
+    }
+
     public static DeviceConfig NewDevice(int num, int numAddress = 0, string strAddress = "", string cmdLine = "") =>
         new() { DeviceNum = num, NumAddress = numAddress, StrAddress = strAddress,
             PollingOptions = new PollingOptions(300, 0) { CmdLine = cmdLine } };
@@ -56,11 +69,7 @@ internal class TestLine
     /// </summary>
     public TcpClient StartConnected()
     {
-        TcpListener listener = new(IPAddress.Loopback, 0);
-        listener.Start();
-        TcpClient client = new("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-        TcpClient peer = listener.AcceptTcpClient();
-        listener.Stop();
+        (TcpClient client, TcpClient peer) = ConnectPair();
         Line.Start();
         Line.SetConnection(new TcpConnection(client));
         return peer;

@@ -4,9 +4,6 @@ using Scada.Comm.Config;
 using Scada.Comm.Devices;
 using Scada.Comm.Drivers.DrvBarcodeScanner.View;
 using Scada.Comm.Drivers.DrvCe301.View;
-using Scada.Comm.Drivers.DrvIgla.Logic;
-using Scada.Comm.Drivers.DrvIgla.View;
-using Scada.Comm.Drivers.DrvIgla.View.Forms;
 using Scada.Comm.Drivers.DrvIvtm7M.View;
 using Scada.Comm.Drivers.DrvS2000PP.View;
 using Scada.Comm.Drivers.DrvS2000PP.View.Forms;
@@ -18,14 +15,7 @@ namespace Scada.Tests;
 
 public class ViewTests
 {
-    private readonly AppDirs appDirs = new(Path.Combine(Path.GetTempPath(), "scada-test-" + Guid.NewGuid().ToString("N")));
-
-    public ViewTests()
-    {
-        Directory.CreateDirectory(appDirs.ConfigDir);
-        Directory.CreateDirectory(appDirs.LogDir);
-        Directory.CreateDirectory(appDirs.CmdDir);
-    }
+    private readonly AppDirs appDirs = TestLine.NewAppDirs();
 
     /// <summary>
     /// Creates the device view as the Administrator does for a new device.

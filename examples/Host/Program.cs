@@ -119,7 +119,10 @@ namespace Scada.Host
             return (T)Activator.CreateInstance(type, args);
         }
 
-        private static AppDirs CreateAppDirs(string instanceDir)
+        /// <summary>
+        /// Gets the folders of the instance, creating those that are missing.
+        /// </summary>
+        public static AppDirs CreateAppDirs(string instanceDir)
         {
             AppDirs appDirs = new(instanceDir);
             Directory.CreateDirectory(appDirs.ConfigDir);
