@@ -50,7 +50,6 @@ namespace Scada.Host
             {
                 DeviceNum = int.Parse(parts[0]),
                 Name = "Устройство " + parts[0],
-                DriverCode = settings.Driver,
                 NumAddress = parts.Length > 1 && parts[1] != "" ? int.Parse(parts[1]) : 0,
                 StrAddress = parts.Length > 2 ? parts[2] : "",
                 PollingOptions = new PollingOptions(settings.DefaultPolling.Timeout, settings.DefaultPolling.Delay)
@@ -270,18 +269,16 @@ namespace Scada.Host
 
             if (settings.ShowProps && deviceView.CanShowProperties)
             {
-                // Mono scales the designer's forms to its default font and then clips the text of
-                // their buttons; one point more lets it draw them.
-                HashSet<Form> enlargedForms = [];
-                System.Windows.Forms.Timer fontTimer = new() { Interval = 50, Enabled = true };
-                fontTimer.Tick += (sender, e) =>
+                // The designer's forms are laid out for a 9 pt default font, Mono's is 8.25 pt and cuts
+                // off their controls and texts; its theme keeps that font in a private field.
+                if (Type.GetType("Mono.Runtime") != null)
                 {
-                    foreach (Form form in Application.OpenForms)
-                    {
-                        if (enlargedForms.Add(form))
-                            form.Font = new Font(form.Font.FontFamily, form.Font.Size + 1);
-                    }
-                };
+                    Assembly forms = typeof(Form).Assembly;
+                    forms.GetType("System.Windows.Forms.Theme")
+                        .GetField("default_font", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .SetValue(forms.GetType("System.Windows.Forms.ThemeEngine").GetProperty("Current").GetValue(null),
+                            new Font(FontFamily.GenericSansSerif, 9));
+                }
 
                 Console.WriteLine("Свойства изменены: " + (deviceView.ShowProperties() ? "да" : "нет"));
                 PrintPollingOptions(deviceConfig.PollingOptions);

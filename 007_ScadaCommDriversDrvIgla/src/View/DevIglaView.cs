@@ -27,5 +27,13 @@ namespace Scada.Comm.Drivers.DrvIgla.View
             new FrmControl(DeviceNum, ParentView.AgentClient).ShowDialog();
             return false;
         }
+
+        /// <summary>
+        /// Gets the channel prototypes.
+        /// </summary>
+        public override ICollection<CnlPrototype> GetCnlPrototypes()
+        {
+            return CommUtils.GetCnlPrototypes(CnlPrototypeFactory.GetGroups());
+        }
     }
 }
