@@ -65,7 +65,6 @@ namespace Scada.Comm.Config
     {
         public int DeviceNum { get; set; }
         public string Name { get; set; } = "";
-        public string DriverCode { get; set; } = "";
         public int NumAddress { get; set; }
         public string StrAddress { get; set; } = "";
         public PollingOptions PollingOptions { get; set; } = PollingOptions.CreateDefault();

@@ -10,7 +10,7 @@ namespace Scada.Config
         /// <summary>
         /// Gets the value as an integer, or the default if it is missing or unreadable.
         /// </summary>
-        public int GetValueAsInt(string key, int defaultValue = 0)
+        public int GetValueAsInt(string key, int defaultValue)
         {
             return TryGetValue(key, out string s) && int.TryParse(s, out int value) ? value : defaultValue;
         }
@@ -18,7 +18,7 @@ namespace Scada.Config
         /// <summary>
         /// Gets the value as a boolean, or the default if it is missing or unreadable.
         /// </summary>
-        public bool GetValueAsBool(string key, bool defaultValue = false)
+        public bool GetValueAsBool(string key, bool defaultValue)
         {
             return TryGetValue(key, out string s) && bool.TryParse(s, out bool value) ? value : defaultValue;
         }
@@ -26,7 +26,7 @@ namespace Scada.Config
         /// <summary>
         /// Gets the value as an enumeration, or the default if it is missing or unreadable.
         /// </summary>
-        public T GetValueAsEnum<T>(string key, T defaultValue = default) where T : struct
+        public T GetValueAsEnum<T>(string key, T defaultValue) where T : struct
         {
             return TryGetValue(key, out string s) && Enum.TryParse(s, true, out T value) &&
                 Enum.IsDefined(typeof(T), value) ? value : defaultValue;
@@ -43,9 +43,9 @@ namespace Scada.Lang
     public static class Locale
     {
         /// <summary>
-        /// Gets a value indicating whether the language is Russian.
+        /// Gets a value indicating whether the language of the host's UI culture is Russian.
         /// </summary>
-        public static bool IsRussian => true;
+        public static bool IsRussian => System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru";
     }
 
     /// <summary>

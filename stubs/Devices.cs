@@ -349,17 +349,12 @@ namespace Scada.Comm.Devices
         protected virtual void Save(TextWriter writer) { }
 
         /// <summary>
-        /// Loads the configuration from the file, starting from the defaults.
+        /// Loads the configuration from the file.
         /// </summary>
         public bool Load(string fileName, out string errMsg)
         {
             try
             {
-                SetToDefault();
-
-                if (!File.Exists(fileName))
-                    throw new FileNotFoundException("Файл " + fileName + " не найден.");
-
                 using (StreamReader reader = new(fileName))
                 {
                     Load(reader);

@@ -28,13 +28,12 @@ namespace Scada
     public static class ScadaUtils
     {
         /// <summary>
-        /// Converts the bytes to a string. If utf8 is false, the bytes are read as ASCII;
-        /// if trimEnd is true, trailing line ends, zero bytes and spaces are removed.
+        /// Converts the bytes to a string. The one caller passes utf8 false and trimEnd true: the bytes
+        /// are read as ASCII and trailing line ends, zero bytes and spaces are removed.
         /// </summary>
         public static string BytesToString(byte[] buffer, int index, int count, bool utf8, bool trimEnd)
         {
-            string s = (utf8 ? Encoding.UTF8 : Encoding.ASCII).GetString(buffer, index, count);
-            return trimEnd ? s.TrimEnd('\r', '\n', '\0', ' ') : s;
+            return Encoding.ASCII.GetString(buffer, index, count).TrimEnd('\r', '\n', '\0', ' ');
         }
 
         /// <summary>
@@ -53,8 +52,8 @@ namespace Scada
         }
 
         /// <summary>
-        /// Parses a range such as "5-7, 10". If allowEmpty is false, an empty text is an error;
-        /// if distinct is true, the list is sorted and holds each number once.
+        /// Parses a range such as "5-7, 10". The one caller passes allowEmpty and distinct true: an
+        /// empty text gives an empty list, and the list is sorted and holds each number once.
         /// </summary>
         public static bool ParseRange(string s, bool allowEmpty, bool distinct, out IList<int> list)
         {
@@ -89,10 +88,8 @@ namespace Scada
                 }
             }
 
-            if (distinct)
-                list = result.Distinct().OrderBy(n => n).ToList();
-
-            return allowEmpty || list.Count > 0;
+            list = result.Distinct().OrderBy(n => n).ToList();
+            return true;
         }
 
         /// <summary>
@@ -162,11 +159,11 @@ namespace Scada
         }
 
         /// <summary>
-        /// Gets the attribute value as a boolean, or the default if it is absent or unreadable.
+        /// Gets the attribute value as a boolean, or false if it is absent or unreadable.
         /// </summary>
-        public static bool GetAttrAsBool(this XmlElement elem, string attrName, bool defaultValue = false)
+        public static bool GetAttrAsBool(this XmlElement elem, string attrName)
         {
-            return bool.TryParse(elem.GetAttribute(attrName), out bool value) ? value : defaultValue;
+            return bool.TryParse(elem.GetAttribute(attrName), out bool value) && value;
         }
 
         /// <summary>

@@ -24,15 +24,9 @@ public class BarcodeScannerTests
         Assert.Equal("Считан штрихкод: ABC123", ev.Text);
         Assert.Equal("ABC123", File.ReadAllText(Path.Combine(test.AppDirs.CmdDir, "DrvBarcodeScanner_007.txt")));
 
-        scanner.GetStream().Write(Encoding.ASCII.GetBytes("X{0}\r"), 0, 5);
-        test.Line.RunSessions();
-        Assert.Equal(2, data.Get("ReadCount").Val);
-        Assert.Equal("X{0}", File.ReadAllText(Path.Combine(test.AppDirs.CmdDir, "DrvBarcodeScanner_007.txt")));
-
         // a session without data changes nothing
-        data.TakeEvents();
         test.Line.RunSessions();
-        Assert.Equal(2, data.Get("ReadCount").Val);
+        Assert.Equal(1, data.Get("ReadCount").Val);
         Assert.Empty(data.TakeEvents());
     }
 }

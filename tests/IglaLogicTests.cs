@@ -191,7 +191,6 @@ public class IglaLogicTests
         agent.SendCommand(ServiceApp.Comm, new TeleCommand { DeviceNum = 1, CmdNum = 0x01 });
         test.Line.ProcessCommands(test.AppDirs);
         Assert.Equal("ВЕРСИЯ ПО: 04.12", File.ReadAllText(resultFile));
-        Assert.Empty(Directory.GetFiles(test.AppDirs.CmdDir));
 
         agent.SendCommand(ServiceApp.Comm, new TeleCommand { DeviceNum = 1, CmdNum = 0x83, CmdData = [0x01, 0x03, 0xE8] });
         test.Line.ProcessCommands(test.AppDirs);

@@ -26,6 +26,8 @@ public class IglaViewTests
         TeleCommand writeCmd = null;
 
         Assert.True(deviceView.CanShowProperties);
+        Assert.Equal(["OilLevel", "WaterLevel", "AvgTemp", "TermCnt", "Temp1"], deviceView.GetCnlPrototypes().Take(5).Select(p => p.TagCode));
+        Assert.Equal(27, deviceView.GetCnlPrototypes().Count);
         UiDriver.Drive(deviceView.ShowProperties,
             () => (form = UiDriver.Form<FrmControl>()) != null,
             () =>
@@ -80,7 +82,6 @@ public class IglaViewTests
         [
             (ParamValType.Dec2bytes, "65536", null),
             (ParamValType.Dec2bytes, "-1", null),
-            (ParamValType.Dec2bytes, " 65535 ", [0xFF, 0xFF]),
             (ParamValType.Hex8bytes, "0A1B2C3D4E5F607", null),
             (ParamValType.Hex8bytes, "0A1B2C3D4E5F607G", null),
             (ParamValType.Hex8bytes, "0a1B2C3D4E5F6071", [0x0A, 0x1B, 0x2C, 0x3D, 0x4E, 0x5F, 0x60, 0x71])

@@ -4,10 +4,25 @@ using Scada.Comm.Config;
 using Scada.Comm.Devices;
 using Scada.Host;
 using Scada.Log;
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using Xunit.Sdk;
+
+[assembly: Scada.Tests.RussianCulture]
 
 namespace Scada.Tests;
+
+/// <summary>
+/// Runs every test in the Russian UI culture, whose texts the tests assert on.
+/// </summary>
+[AttributeUsage(AttributeTargets.Assembly)]
+internal class RussianCultureAttribute : BeforeAfterTestAttribute
+{
+    public override void Before(MethodInfo methodUnderTest) =>
+        Thread.CurrentThread.CurrentUICulture = new CultureInfo("ru-RU");
+}
 
 /// <summary>
 /// A log that keeps its lines.

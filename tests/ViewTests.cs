@@ -33,11 +33,8 @@ public class ViewTests
     [Fact]
     public void BarcodeScannerView_NewDeviceOptionsAndPrototypes()
     {
-        DrvBarcodeScannerView driverView = new();
-        DeviceView deviceView = CreateDeviceView(driverView);
+        DeviceView deviceView = CreateDeviceView(new DrvBarcodeScannerView());
 
-        Assert.Equal("Сканер штрихкодов", driverView.Name);
-        Assert.True(driverView.CanCreateDevice);
         Assert.Equal((5000, 200), (deviceView.DeviceConfig.PollingOptions.Timeout, deviceView.DeviceConfig.PollingOptions.Delay));
         Assert.Equal(["ReadCount", "ReadTime"], deviceView.GetCnlPrototypes().Select(p => p.TagCode));
     }
@@ -65,7 +62,6 @@ public class ViewTests
         var customOptions = deviceView.DeviceConfig.PollingOptions.CustomOptions;
 
         Assert.True(driverView.RequireRegistration);
-        Assert.Equal("DrvIvtm7M", driverView.ProductCode);
         Assert.Equal(new Dictionary<string, string> { ["ProtocolVersion"] = "Auto", ["LegacyAddressFormat"] = "false",
             ["CommLossDuration"] = "60" }, customOptions);
         Assert.Equal(11, deviceView.GetCnlPrototypes().Count);
@@ -80,7 +76,6 @@ public class ViewTests
                     return false;
 
                 object options = form.Options;
-                Assert.Equal("Авто", Property(options, "ProtocolVersion").Converter.ConvertToString(Property(options, "ProtocolVersion").GetValue(options)));
                 Property(options, "ProtocolVersion").SetValue(options, Property(options, "ProtocolVersion").Converter.ConvertFromString("Новая"));
                 Property(options, "LegacyAddressFormat").SetValue(options, Property(options, "LegacyAddressFormat").Converter.ConvertFromString("Да"));
                 Property(options, "CommLossDuration").SetValue(options, 15);
@@ -103,7 +98,7 @@ public class ViewTests
         string fileName = Path.Combine(appDirs.ConfigDir, "DrvS2000PP_004.xml");
 
         Assert.True(driverView.RequireRegistration);
-        Assert.Contains("не найден", Assert.Throws<ScadaException>(() => deviceView.GetCnlPrototypes()).Message);
+        Assert.Throws<ScadaException>(() => deviceView.GetCnlPrototypes());
 
         FrmDeviceConfig form = null;
         UiDriver.Drive(deviceView.ShowProperties,

@@ -1,3 +1,5 @@
+using Scada.Lang;
+
 namespace Scada.Comm.Drivers.DrvAzimuth.Protocol;
 
 /// <summary>
@@ -77,10 +79,10 @@ public static class AzimuthUtils
     {
         return msgType switch
         {
-            MsgType.NavRep => "навигационный отчёт",
-            MsgType.Photo => "фото",
-            MsgType.File => "файл",
-            MsgType.Reserve => "резерв",
+            MsgType.NavRep => Locale.IsRussian ? "навигационный отчёт" : "navigation report",
+            MsgType.Photo => Locale.IsRussian ? "фото" : "photo",
+            MsgType.File => Locale.IsRussian ? "файл" : "file",
+            MsgType.Reserve => Locale.IsRussian ? "резерв" : "reserve",
             _ => msgType.ToString()
         };
     }

@@ -549,8 +549,6 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
                 : "";
 
             Request(new Package(cmdCode, ptNum, HostLink.EncodePackage(addr, cmdCode, cmd.CmdData), parName));
-            // The command goes through Request, so if a poll in the session failed earlier the
-            // command is not sent.
             FinishCommand();
         }
     }
