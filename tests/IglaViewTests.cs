@@ -24,6 +24,8 @@ public class IglaViewTests
         FrmControl form = null;
         ComboBox cbCmd = null;
         TeleCommand writeCmd = null;
+        // the form's controls may be touched from its own thread only
+        Control.CheckForIllegalCrossThreadCalls = true;
 
         Assert.True(deviceView.CanShowProperties);
         Assert.Equal(["OilLevel", "WaterLevel", "AvgTemp", "TermCnt", "Temp1"], deviceView.GetCnlPrototypes().Take(5).Select(p => p.TagCode));

@@ -262,6 +262,9 @@ namespace Scada.Comm.Drivers.DrvIgla.View.Forms
             // draw a text
             e.Graphics.DrawString(
                 item.Name, font, SystemBrushes.WindowText, e.Bounds, StringFormat.GenericDefault);
+            // release the bold font made for this item
+            if (font != e.Font)
+                font.Dispose();
             // draw focus rectangle if items is focused
             e.DrawFocusRectangle();
         }
@@ -315,7 +318,7 @@ namespace Scada.Comm.Drivers.DrvIgla.View.Forms
             // the dialog.
             if (cbCmd.SelectedItem is CmdItem item && item.ParamValType != 0)
             {
-                FrmParamVal frmParamVal = new FrmParamVal(item.Name, item.ParamValType);
+                using FrmParamVal frmParamVal = new FrmParamVal(item.Name, item.ParamValType);
                 if (frmParamVal.ShowDialog() == DialogResult.OK)
                 {
                     TeleCommand cmd = new TeleCommand
@@ -352,7 +355,12 @@ namespace Scada.Comm.Drivers.DrvIgla.View.Forms
             // read is slow.
             tmrRefresh.Enabled = false;
 
-            await Task.Run(() =>
+            ICollection<string> result = null;
+            string errMsg = null;
+
+            // The background task only reads; the controls are touched after the await, on the
+            // form's thread.
+            bool received = await Task.Run(() =>
             {
                 try
                 {
@@ -360,11 +368,7 @@ namespace Scada.Comm.Drivers.DrvIgla.View.Forms
                     {
                         // A true return counts as the answer having arrived, so its lines are
                         // appended and the waiting ends.
-                        if (agentClient.ReadTextFile(cmdResultPath, ref cmdResultFileAge, out ICollection<string> result))
-                        {
-                            AppendResult("Получен результат от устройства:", result);
-                            StopWaitingResult();
-                        }
+                        return agentClient.ReadTextFile(cmdResultPath, ref cmdResultFileAge, out result);
                     }
                 }
                 catch (FileNotFoundException)
@@ -375,13 +379,25 @@ namespace Scada.Comm.Drivers.DrvIgla.View.Forms
                 {
                     // Any error other than a missing file ends the waiting, so a failing agent is
                     // not polled again and again.
-                    AppendResult("Ошибка при приёме результата команды:\r\n" + ex.Message);
-                    StopWaitingResult();
+                    errMsg = ex.Message;
                 }
+
+                return false;
             });
 
-            // This is checked after the await; it becomes false if the background step finished
-            // the waiting or if break was pressed in the meantime.
+            if (received)
+            {
+                AppendResult("Получен результат от устройства:", result);
+                StopWaitingResult();
+            }
+            else if (errMsg != null)
+            {
+                AppendResult("Ошибка при приёме результата команды:\r\n" + errMsg);
+                StopWaitingResult();
+            }
+
+            // This becomes false if the result or an error above finished the waiting, or if break
+            // was pressed during the read.
             if (isWaiting)
                 tmrRefresh.Enabled = true;
         }
