@@ -67,7 +67,7 @@ namespace Scada.Comm.Drivers.DrvIgla
             });
             // Eight points, numbered 1 to 8, giving tags Temp1 to Temp8; this matches the eight
             // thermometer heights in the parameter table.
-            for (int i = 1; i <= 8; i++)
+            for (int i = 1; i <= DeviceConst.MaxTermCnt; i++)
             {
                 cnlPrototypes.Add(new CnlPrototype
                 {
@@ -109,7 +109,7 @@ namespace Scada.Comm.Drivers.DrvIgla
             });
             // Three points, giving tags Dens1 to Dens3, one per density meter (lower, middle,
             // upper).
-            for (int i = 1; i <= 3; i++)
+            for (int i = 1; i <= DeviceConst.MaxDensCnt; i++)
             {
                 cnlPrototypes.Add(new CnlPrototype
                 {
@@ -125,7 +125,7 @@ namespace Scada.Comm.Drivers.DrvIgla
             group = new CnlPrototypeGroup("Расслоение НП");
             groups.Add(group);
             cnlPrototypes = group.CnlPrototypes;
-            for (int i = 1; i <= 4; i++)
+            for (int i = 1; i <= DeviceConst.MaxLayerCnt; i++)
             {
                 cnlPrototypes.Add(new CnlPrototype
                 {
@@ -142,7 +142,7 @@ namespace Scada.Comm.Drivers.DrvIgla
             group = new CnlPrototypeGroup("Темп. плотномеров");
             groups.Add(group);
             cnlPrototypes = group.CnlPrototypes;
-            for (int i = 1; i <= 3; i++)
+            for (int i = 1; i <= DeviceConst.MaxDensCnt; i++)
             {
                 cnlPrototypes.Add(new CnlPrototype
                 {

@@ -21,11 +21,11 @@ namespace Scada.Comm.Drivers.DrvIgla
         /// <summary>
         /// Запрос уровня НП
         /// </summary>
-        public const byte CalcKx = 0x04;
+        public const byte OilLevel = 0x04;
         /// <summary>
         /// Запрос уровня ПТВ
         /// </summary>
-        public const byte DensTemp = 0x05;
+        public const byte WaterLevel = 0x05;
         /// <summary>
         /// Запрос средней температуры НП
         /// </summary>
@@ -41,11 +41,11 @@ namespace Scada.Comm.Drivers.DrvIgla
         /// <summary>
         /// Запрос приведенной плотности НП
         /// </summary>
-        public const byte ProdDens1 = 0x09;
+        public const byte CalcDens = 0x09;
         /// <summary>
         /// Запрос плотности НП в точке
         /// </summary>
-        public const byte ProdDens2 = 0x0A;
+        public const byte ProdDens1 = 0x0A;
         /// <summary>
         /// Запрос статуса контроллера
         /// </summary>
@@ -57,7 +57,7 @@ namespace Scada.Comm.Drivers.DrvIgla
         /// <summary>
         /// Запрос уровня расслоения НП слоя
         /// </summary>
-        public const byte LayerSepMass = 0x0E;
+        public const byte LayerSep = 0x0E;
         /// <summary>
         /// Запрос температуры плотномера
         /// </summary>
@@ -65,11 +65,11 @@ namespace Scada.Comm.Drivers.DrvIgla
         /// <summary>
         /// Запрос объема топлива
         /// </summary>
-        public const byte LayerSepSum = 0x10;
+        public const byte OilVolume = 0x10;
         /// <summary>
         /// Запрос массы топлива
         /// </summary>
-        public const byte RidOfDissolvedGases = 0x11;
+        public const byte OilMass = 0x11;
         /// <summary>
         /// Запуск преобразования
         /// </summary>

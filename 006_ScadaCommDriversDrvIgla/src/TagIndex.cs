@@ -9,11 +9,11 @@ namespace Scada.Comm.Drivers.DrvIgla
         /// <summary>
         /// Уровень НП
         /// </summary>
-        Kx = 0,
+        OilLevel = 0,
         /// <summary>
         /// Уровень ПТВ
         /// </summary>
-        DensTemp = 1,
+        WaterLevel = 1,
         /// <summary>
         /// Средняя температура НП
         /// </summary>
@@ -33,7 +33,7 @@ namespace Scada.Comm.Drivers.DrvIgla
         /// <summary>
         /// Приведенная плотность НП
         /// </summary>
-        ProdDens_Med = 13,
+        CalcDens = 13,
         /// <summary>
         /// Количество погруженных плотномеров
         /// </summary>
@@ -45,7 +45,7 @@ namespace Scada.Comm.Drivers.DrvIgla
         /// <summary>
         /// Расслоение НП слоя 1, слои 2..4 следуют за ним
         /// </summary>
-        LayerSepMass1 = 18,
+        LayerSep1 = 18,
         /// <summary>
         /// Температура плотномера 1, плотномеры 2..3 следуют за ним
         /// </summary>
@@ -53,10 +53,10 @@ namespace Scada.Comm.Drivers.DrvIgla
         /// <summary>
         /// Объем топлива
         /// </summary>
-        LayerSepSum = 25,
+        OilVolume = 25,
         /// <summary>
         /// Масса топлива
         /// </summary>
-        RidOfDissolvedGases = 26
+        OilMass = 26
     }
 }

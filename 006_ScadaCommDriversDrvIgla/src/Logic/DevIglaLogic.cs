@@ -64,10 +64,10 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
             public string Descr { get; }
         }
 
-        private const int InBufLenght = 100;
+        private const int InBufLength = 100;
         /// <summary>
         /// Reading stops at the first 0x0D byte, which ends a response frame; the read is otherwise
-        /// capped at InBufLenght bytes.
+        /// capped at InBufLength bytes.
         /// </summary>
         private static readonly BinStopCondition StopCond = new BinStopCondition(0x0D);
 
@@ -92,7 +92,7 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
         public DevIglaLogic(ICommContext commContext, ILineContext lineContext, DeviceConfig deviceConfig)
             : base(commContext, lineContext, deviceConfig)
         {
-            inBuf = new byte[InBufLenght];
+            inBuf = new byte[InBufLength];
             addr = (byte)NumAddress;
             // Address 240 switches the device to broadcast mode: it only sends the data request,
             // reads nothing, has no tags and takes no commands.
@@ -123,27 +123,27 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
         {
             packages = new Dictionary<byte, Package>
             {
-                { HostLink.CalcKx, new Package(
-                    HostLink.CalcKx, 0, (int)TagIndex.Kx,
-                    HostLink.EncodePackage(addr, HostLink.CalcKx)) },
-                { HostLink.DensTemp, new Package(
-                    HostLink.DensTemp, 0, (int)TagIndex.DensTemp,
-                    HostLink.EncodePackage(addr, HostLink.DensTemp)) },
+                { HostLink.OilLevel, new Package(
+                    HostLink.OilLevel, 0, (int)TagIndex.OilLevel,
+                    HostLink.EncodePackage(addr, HostLink.OilLevel)) },
+                { HostLink.WaterLevel, new Package(
+                    HostLink.WaterLevel, 0, (int)TagIndex.WaterLevel,
+                    HostLink.EncodePackage(addr, HostLink.WaterLevel)) },
                 { HostLink.ProdTemp, new Package(
                     HostLink.ProdTemp, 0, (int)TagIndex.ProdTemp_Avg,
                     HostLink.EncodePackage(addr, HostLink.ProdTemp)) },
                 { HostLink.ProdDens, new Package(
                     HostLink.ProdDens, 0, (int)TagIndex.ProdDens_Avg,
                     HostLink.EncodePackage(addr, HostLink.ProdDens)) },
-                { HostLink.ProdDens1, new Package(
-                    HostLink.ProdDens1, 0, (int)TagIndex.ProdDens_Med,
-                    HostLink.EncodePackage(addr, HostLink.ProdDens1)) },
-                { HostLink.LayerSepSum, new Package(
-                    HostLink.LayerSepSum, 0, (int)TagIndex.LayerSepSum,
-                HostLink.EncodePackage(addr, HostLink.LayerSepSum)) },
-                { HostLink.RidOfDissolvedGases, new Package(
-                    HostLink.RidOfDissolvedGases, 0, (int)TagIndex.RidOfDissolvedGases,
-                HostLink.EncodePackage(addr, HostLink.RidOfDissolvedGases)) }
+                { HostLink.CalcDens, new Package(
+                    HostLink.CalcDens, 0, (int)TagIndex.CalcDens,
+                    HostLink.EncodePackage(addr, HostLink.CalcDens)) },
+                { HostLink.OilVolume, new Package(
+                    HostLink.OilVolume, 0, (int)TagIndex.OilVolume,
+                HostLink.EncodePackage(addr, HostLink.OilVolume)) },
+                { HostLink.OilMass, new Package(
+                    HostLink.OilMass, 0, (int)TagIndex.OilMass,
+                HostLink.EncodePackage(addr, HostLink.OilMass)) }
             };
 
             prodTempPackages = new Package[DeviceConst.MaxTermCnt];
@@ -162,8 +162,8 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
             for (byte i = 1; i <= DeviceConst.MaxDensCnt; i++)
             {
                 prodDensPackages[i - 1] = new Package(
-                    HostLink.ProdDens2, i, (int)TagIndex.ProdDens1 + i - 1,
-                    HostLink.EncodePackage(addr, HostLink.ProdDens2, i));
+                    HostLink.ProdDens1, i, (int)TagIndex.ProdDens1 + i - 1,
+                    HostLink.EncodePackage(addr, HostLink.ProdDens1, i));
             }
 
             layerSepPackages = new Package[DeviceConst.MaxLayerCnt];
@@ -171,8 +171,8 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
             for (byte i = 1; i <= DeviceConst.MaxLayerCnt; i++)
             {
                 layerSepPackages[i - 1] = new Package(
-                    HostLink.LayerSepMass, i, (int)TagIndex.LayerSepMass1 + i - 1,
-                    HostLink.EncodePackage(addr, HostLink.LayerSepMass, i));
+                    HostLink.LayerSep, i, (int)TagIndex.LayerSep1 + i - 1,
+                    HostLink.EncodePackage(addr, HostLink.LayerSep, i));
             }
 
             densTempPackages = new Package[DeviceConst.MaxDensCnt];
@@ -238,10 +238,10 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
                     result = HostLink.DecodeSetParamResult(cmdData, ptNum, out logText);
                     WriteCmdResult(logText);
                     break;
-                case HostLink.CalcKx:
+                case HostLink.OilLevel:
                     result = HostLink.DecodeDataOfLength4(cmdData, out val, out cnlStatus, out logText);
                     break;
-                case HostLink.DensTemp:
+                case HostLink.WaterLevel:
                     result = HostLink.DecodeDataOfLength4(cmdData, out val, out cnlStatus, out logText);
                     break;
                 case HostLink.ProdTemp:
@@ -254,16 +254,16 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
                     result = HostLink.DecodeDataOfLength5WithSign(cmdData, ptNum, out val, out cnlStatus, out logText);
                     break;
                 case HostLink.ProdDens:
-                    // This reply and the ProdDens1 reply both update densCnt, which sets how many
+                    // This reply and the CalcDens reply both update densCnt, which sets how many
                     // per-refractometer density and temperature requests follow.
                     result = HostLink.DecodeDataOfLength4(cmdData, out val, out cnlStatus, out densCnt, out logText);
                     DeviceData.Set((int)TagIndex.DensCnt, densCnt, cnlStatus);
                     break;
-                case HostLink.ProdDens1:
+                case HostLink.CalcDens:
                     result = HostLink.DecodeDataOfLength4(cmdData, out val, out cnlStatus, out densCnt, out logText);
                     DeviceData.Set((int)TagIndex.DensCnt, densCnt, cnlStatus);
                     break;
-                case HostLink.ProdDens2:
+                case HostLink.ProdDens1:
                     result = HostLink.DecodeDataOfLength5(cmdData, ptNum, out val, out cnlStatus, out logText);
                     break;
                 case HostLink.DeviceStatus:
@@ -274,7 +274,7 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
                     result = HostLink.DecodeSensorConfig(cmdData, out logText);
                     WriteCmdResult(logText);
                     break;
-                case HostLink.LayerSepMass:
+                case HostLink.LayerSep:
                     result = HostLink.DecodeDataOfLength3(cmdData, ptNum, out val, out logText);
                     // This decoder returns no status, so the value is always stored as good.
                     cnlStatus = 1;
@@ -282,10 +282,10 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
                 case HostLink.DensTemp1:
                     result = HostLink.DecodeDataOfLength5WithSign(cmdData, ptNum, out val, out cnlStatus, out logText);
                     break;
-                case HostLink.LayerSepSum:
+                case HostLink.OilVolume:
                     result = HostLink.DecodeDataOfLength6(cmdData, out val, out cnlStatus, out logText);
                     break;
-                case HostLink.RidOfDissolvedGases:
+                case HostLink.OilMass:
                     result = HostLink.DecodeDataOfLength6(cmdData, out val, out cnlStatus, out logText);
                     break;
             }
@@ -313,11 +313,11 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
         {
             switch (cmdCode)
             {
-                case HostLink.CalcKx:
-                    DeviceData.Invalidate((int)TagIndex.Kx);
+                case HostLink.OilLevel:
+                    DeviceData.Invalidate((int)TagIndex.OilLevel);
                     break;
-                case HostLink.DensTemp:
-                    DeviceData.Invalidate((int)TagIndex.DensTemp);
+                case HostLink.WaterLevel:
+                    DeviceData.Invalidate((int)TagIndex.WaterLevel);
                     break;
                 case HostLink.ProdTemp:
                     DeviceData.Invalidate((int)TagIndex.TermCnt);
@@ -330,24 +330,24 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
                     DeviceData.Invalidate((int)TagIndex.DensCnt);
                     DeviceData.Invalidate((int)TagIndex.ProdDens_Avg);
                     break;
-                case HostLink.ProdDens1:
+                case HostLink.CalcDens:
                     DeviceData.Invalidate((int)TagIndex.DensCnt);
-                    DeviceData.Invalidate((int)TagIndex.ProdDens_Med);
+                    DeviceData.Invalidate((int)TagIndex.CalcDens);
                     break;
-                case HostLink.ProdDens2:
+                case HostLink.ProdDens1:
                     DeviceData.Invalidate((int)TagIndex.ProdDens1 + ptNum - 1);
                     break;
                 case HostLink.DensTemp1:
                     DeviceData.Invalidate((int)TagIndex.DensTemp1 + ptNum - 1);
                     break;
-                case HostLink.LayerSepSum:
-                    DeviceData.Invalidate((int)TagIndex.LayerSepSum);
+                case HostLink.OilVolume:
+                    DeviceData.Invalidate((int)TagIndex.OilVolume);
                     break;
-                case HostLink.LayerSepMass:
-                    DeviceData.Invalidate((int)TagIndex.LayerSepMass1 + ptNum - 1);
+                case HostLink.LayerSep:
+                    DeviceData.Invalidate((int)TagIndex.LayerSep1 + ptNum - 1);
                     break;
-                case HostLink.RidOfDissolvedGases:
-                    DeviceData.Invalidate((int)TagIndex.RidOfDissolvedGases);
+                case HostLink.OilMass:
+                    DeviceData.Invalidate((int)TagIndex.OilMass);
                     break;
             }
         }
@@ -380,7 +380,7 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
                     Log.WriteLine(package.Descr);
                     Connection.Write(package.Buffer, 0, package.Buffer.Length);
 
-                    inBufLen = Connection.Read(inBuf, 0, InBufLenght,
+                    inBufLen = Connection.Read(inBuf, 0, InBufLength,
                         PollingOptions.Timeout, StopCond, out _);
 
                     if (DecodeResponse(package.CmdCode, package.PtNum, package.TagIndex))
@@ -462,9 +462,9 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
         {
             if (!broadcastMode)
             {
-                foreach (CnlPrototypeGroup protype in CnlPrototypeFactory.GetGroups())
+                foreach (CnlPrototypeGroup group in CnlPrototypeFactory.GetGroups())
                 {
-                    DeviceTags.AddGroup(protype.ToTagGroup());
+                    DeviceTags.AddGroup(group.ToTagGroup());
                 }
             }
         }
@@ -487,8 +487,8 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
             }
             else
             {
-                Request(packages[HostLink.CalcKx]);
-                Request(packages[HostLink.DensTemp]);
+                Request(packages[HostLink.OilLevel]);
+                Request(packages[HostLink.WaterLevel]);
                 // This must come before the per-probe loop because its reply sets termCnt; the
                 // previous session's count is kept if it fails.
                 Request(packages[HostLink.ProdTemp]);
@@ -506,13 +506,13 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
                 Request(packages[HostLink.ProdDens]);
                 // The per-refractometer loops use the densCnt from the last of the two density
                 // replies that decoded.
-                Request(packages[HostLink.ProdDens1]);
+                Request(packages[HostLink.CalcDens]);
 
                 for (byte i = 0; i < Math.Min(densCnt, DeviceConst.MaxDensCnt); i++)
                     Request(prodDensPackages[i]);
 
                 for (byte i = (byte)(densCnt + 1); i <= DeviceConst.MaxDensCnt; i++)
-                    InvalidateTags(HostLink.ProdDens2, i);
+                    InvalidateTags(HostLink.ProdDens1, i);
 
                 // Layer masses are always polled for all four layers, with no count from the
                 // device.
@@ -525,8 +525,8 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
                 for (byte i = (byte)(densCnt + 1); i <= DeviceConst.MaxDensCnt; i++)
                     InvalidateTags(HostLink.DensTemp1, i);
 
-                Request(packages[HostLink.LayerSepSum]);
-                Request(packages[HostLink.RidOfDissolvedGases]);
+                Request(packages[HostLink.OilVolume]);
+                Request(packages[HostLink.OilMass]);
             }
 
             FinishSession();
@@ -541,7 +541,7 @@ namespace Scada.Comm.Drivers.DrvIgla.Logic
 
             byte cmdCode = (byte)cmd.CmdNum;
             // The first data byte, if any, is the point or parameter number; without data it is 0.
-            byte ptNum = cmd.CmdData != null && cmd.CmdData.Length > 0 ? (byte)cmd.CmdData[0] : (byte)0;
+            byte ptNum = cmd.CmdData != null && cmd.CmdData.Length > 0 ? cmd.CmdData[0] : (byte)0;
             // Only parameter read and write commands get a named description; for other commands
             // it is empty.
             string parName = cmdCode == HostLink.ParamVal || cmdCode == HostLink.SetParamVal 

@@ -77,35 +77,35 @@ namespace Scada.Comm.Drivers.DrvIgla.View.Forms
             CmdItem[] items = {
               new CmdItem(0, 0, 0, "<Выберите команду>"),
               new CmdItem(0, 0, 0, "Чтение и запись параметров контроллера:"),
-              new CmdItem(0x03, 0x83, 0x01, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x02, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x03, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x04, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x05, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x06, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x07, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x08, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x09, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x0A, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x0B, ", мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x83, 0x81,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x82,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x83,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x84,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x85,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x86,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x87,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x88,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x89,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x8A,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x8B,  "", ParamValType.Hex8bytes),
-              new CmdItem(0x03, 0x83, 0x90,  ", 0.1 мм", ParamValType.Dec2bytes),
-              new CmdItem(0x03, 0x00, 0x91, ", 15.625 мм – АЗС, 32.25 мм - НБ", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x01, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x02, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x03, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x04, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x05, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x06, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x07, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x08, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x09, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x0A, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x0B, ", мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x81,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x82,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x83,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x84,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x85,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x86,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x87,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x88,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x89,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x8A,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x8B,  "", ParamValType.Hex8bytes),
+              new CmdItem(HostLink.ParamVal, HostLink.SetParamVal, 0x90,  ", 0.1 мм", ParamValType.Dec2bytes),
+              new CmdItem(HostLink.ParamVal, 0, 0x91, ", 15.625 мм – АЗС, 32.25 мм - НБ", ParamValType.Dec2bytes),
               new CmdItem(0, 0, 0, "Запрос информации:"),
-              new CmdItem(0x01, 0, 0, "    Версия ПО"),
-              new CmdItem(0x02, 0, 0, "    Копирайт"),
-              new CmdItem(0x0C, 0, 0, "    Статус контроллера"),
-              new CmdItem(0x0D, 0, 0, "    Конфигурация датчиков")
+              new CmdItem(HostLink.Version, 0, 0, "    Версия ПО"),
+              new CmdItem(HostLink.Copyright, 0, 0, "    Копирайт"),
+              new CmdItem(HostLink.DeviceStatus, 0, 0, "    Статус контроллера"),
+              new CmdItem(HostLink.SensorConfig, 0, 0, "    Конфигурация датчиков")
             };
 
             // Selecting index 0 raises SelectedIndexChanged, and the prompt row's zero codes leave
@@ -411,7 +411,7 @@ namespace Scada.Comm.Drivers.DrvIgla.View.Forms
             {
                 ReadCmdCode = readCmdCode;
                 WriteCmdCode = writeCmdCode;
-                // Example: the information row (0x01, 0, 0, "    Версия ПО") has a nonzero read
+                // Example: the information row (HostLink.Version, 0, 0, "    Версия ПО") has a nonzero read
                 // code, so it gets four more spaces, giving eight leading spaces. Header rows get
                 // none, and parameter rows get four spaces plus HostLink.GetParamName(paramCode)
                 // plus the unit text. FrmParamVal trims this name for its label.
