@@ -240,24 +240,24 @@ public abstract class ParserAzimuth
             }
 
             int unpackedDataLen = fieldData.GetUnpackedDataLen(blockData.RptCnt);
-            byte[] bArr = new byte[unpackedDataLen];
+            byte[] unpackedData = new byte[unpackedDataLen];
 
             if (!fieldData.ExtraPackFlag)
             {
-                Array.Copy(buffer, index, bArr, 0, unpackedDataLen);
+                Array.Copy(buffer, index, unpackedData, 0, unpackedDataLen);
                 index += unpackedDataLen;
             }
             else if (fieldData.ExtraPack == 0)
             {
-                UnpackRLE(buffer, ref index, bArr, 0, unpackedDataLen);
+                UnpackRLE(buffer, ref index, unpackedData, 0, unpackedDataLen);
             }
             else
             {
-                UnpackReplaced(buffer, ref index, bArr, 0, unpackedDataLen, (byte)fieldData.ExtraPack);
+                UnpackReplaced(buffer, ref index, unpackedData, 0, unpackedDataLen, (byte)fieldData.ExtraPack);
             }
 
             fieldData.Data = new uint[blockData.RptCnt];
-            UnpackBase(bArr, 0, fieldData.Data, 0, blockData.RptCnt, fieldData.Size, fieldData.Pack, ref packetCrc8);
+            UnpackBase(unpackedData, 0, fieldData.Data, 0, blockData.RptCnt, fieldData.Size, fieldData.Pack, ref packetCrc8);
         }
 
         if (index != expectedIndex)
@@ -282,12 +282,12 @@ public abstract class ParserAzimuth
 
         // The received CRC bytes are returned even on mismatch so the caller can still build an
         // acknowledgement.
-        AzimuthUtils.CalcCrc16(buffer, offset, count - 2, out byte packRepCrc16H, out byte packetCrc16L);
+        AzimuthUtils.CalcCrc16(buffer, offset, count - 2, out byte calcCrc16H, out byte calcCrc16L);
 
         repCrc16H = buffer[offset + count - 2];
         repCrc16L = buffer[offset + count - 1];
 
-        if (packRepCrc16H != repCrc16H || packetCrc16L != repCrc16L)
+        if (calcCrc16H != repCrc16H || calcCrc16L != repCrc16L)
         {
             errMsg = "Ошибка КС сообщения";
             return false;
@@ -323,8 +323,7 @@ public abstract class ParserAzimuth
     {
         // дата
         int day = (int)val / 86400;
-        // h1 is the seconds within the day, 0..86399.
-        int h1 = (int)val - day * 86400;
+        int daySec = (int)val - day * 86400;
         // Shifts the day count so the civil-date arithmetic below, which treats March as the first
         // month, lands on 2000-01-01 for an input of 0.
         day += 730426;
@@ -350,11 +349,11 @@ public abstract class ParserAzimuth
         }
 
         // время
-        int sec = h1 % 60;
-        int h2 = h1 / 60;
+        int sec = daySec % 60;
+        int dayMin = daySec / 60;
 
-        int hour = h2 / 60;
-        int min = h2 % 60;
+        int hour = dayMin / 60;
+        int min = dayMin % 60;
 
         return new DateTime(year, month, day, hour, min, sec, DateTimeKind.Utc);
     }

@@ -6,13 +6,13 @@ namespace Scada.Comm.Drivers.DrvAzimuth.Protocol;
 /// </summary>
 public class ParserGsm : ParserAzimuth
 {
-    public override int HeaderDataLength => 13;
+    public override int HeaderDataLength => PacketHeaderGsm.DataLength;
 
     public override bool TryParseHeader(byte[] buffer, int offset, int count, out PacketHeader packetHeader, out string errMsg)
     {
         // A GSM header is fixed at 13 bytes: "AZ5" signature, 3-byte device id, two flag/length
         // bytes, 3-byte balance and a trailing CRC8.
-        if (count != 13)
+        if (count != PacketHeaderGsm.DataLength)
         {
             errMsg = "Ошибка: некорректная длина заголовка";
         }
@@ -62,7 +62,7 @@ public class ParserGsm : ParserAzimuth
 
             // A block needs at least its eight-byte header before the CRC; a shorter leftover
             // falls through to the length check and fails.
-            while (index + 8 < maxIndexMsgCs1)
+            while (index + BlockData.MinSize < maxIndexMsgCs1)
             {
                 BlockData blockData = new()
                 {

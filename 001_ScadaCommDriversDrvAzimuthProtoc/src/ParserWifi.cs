@@ -14,7 +14,7 @@ public class ParserWifi : ParserAzimuth
     /// <remarks>
     /// Длина пакета заголовка и данных, необходимых для определения длины получаемых данных
     /// </remarks>
-    public override int HeaderDataLength => 16;
+    public override int HeaderDataLength => PacketHeaderWifi.DataLength;
 
 
     private static string ExtractString(byte[] buffer, int offset, int count)
@@ -32,7 +32,7 @@ public class ParserWifi : ParserAzimuth
     {
         // A Wi-Fi header is fixed at 16 bytes with an "AZW" signature and a six-byte device id
         // instead of a numeric one.
-        if (count != 16)
+        if (count != PacketHeaderWifi.DataLength)
         {
             errMsg = "Ошибка: некорректная длина заголовка";
         }
@@ -75,7 +75,7 @@ public class ParserWifi : ParserAzimuth
 
             // The loop still enters on eight bytes remaining, although Wi-Fi block headers are 12
             // bytes; a truncated header throws and is reported through errMsg.
-            while (index + 8 < maxIndexMsgCs1)
+            while (index + BlockData.MinSize < maxIndexMsgCs1)
             {
                 BlockData blockData = new()
                 {

@@ -25,7 +25,7 @@ internal class DevAzimuth51ProLogic : DeviceLogic
     /// Размер входного буфера обмена
     /// </summary>
     /// <remarks>по наблюдениям пакеты от контроллера не превышают 1500 байтов</remarks>
-    private const int InBufLenght = 2000;
+    private const int InBufLength = 2000;
 
     /// <summary>
     /// Входной буфер обмена
@@ -70,7 +70,7 @@ internal class DevAzimuth51ProLogic : DeviceLogic
         ConnectionRequired = false; // драйвер сам управляет подключением сокет
         // Sized above the largest packet seen from the tracker; a message whose declared length
         // exceeds this buffer is rejected in ReceiveIncomingRequest rather than read in parts.
-        inBuf = new byte[InBufLenght];
+        inBuf = new byte[InBufLength];
         // Holds the last write time of each current tag, so that InvalidateOutdatedTags can mark
         // only the tags that have not been refreshed.
         tagWriteTimes = [];
@@ -101,8 +101,8 @@ internal class DevAzimuth51ProLogic : DeviceLogic
         // The acknowledgement echoes the header and, for report data, the checksum bytes of the
         // received message; an empty message is confirmed with zero checksum bytes.
         byte[] ackRequest = ParserAzimuth.GetAckMessage(packetHeader, repCrc16H, repCrc16L);
-        conn.Write(ackRequest, 0, ackRequest.Length, ProtocolFormat.String, out string errMsg);
-        Log.WriteLine(errMsg);
+        conn.Write(ackRequest, 0, ackRequest.Length, ProtocolFormat.String, out string logText);
+        Log.WriteLine(logText);
     }
 
     /// <summary>
@@ -172,36 +172,35 @@ internal class DevAzimuth51ProLogic : DeviceLogic
             }
         }
 
-        SetTagData("DT", navReport.DateTime.ToOADate());
-        SetTagData("Lat", navReport.Latitude);
-        SetTagData("Lon", navReport.Longitude);
-        SetTagData("S", navReport.Speed);
-        SetTagData("H", navReport.Height);
-        SetTagData("B", navReport.Bearing);
+        SetTagData(TagCode.DateTime, navReport.DateTime.ToOADate());
+        SetTagData(TagCode.Latitude, navReport.Latitude);
+        SetTagData(TagCode.Longitude, navReport.Longitude);
+        SetTagData(TagCode.Speed, navReport.Speed);
+        SetTagData(TagCode.Height, navReport.Height);
+        SetTagData(TagCode.Bearing, navReport.Bearing);
 
-        // These loop counts must match the lengths of the report arrays and the tag codes created
-        // in InitDeviceTags.
-        for (int i = 0; i < 5; i++)
+        // These tag codes must match the ones created in InitDeviceTags.
+        for (int i = 0; i < NavReport.FlagCount; i++)
             SetTagData(TagCode.GetFlagCode(i), navReport.Flags[i]);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < NavReport.AnalogCount; i++)
             SetTagData(TagCode.GetAnalogCode(i), navReport.AnalogInputs[i]);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < NavReport.CounterCount; i++)
             SetTagData(TagCode.GetCounterCode(i), navReport.Counters[i]);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < NavReport.FuelSensorCount; i++)
             SetTagData(TagCode.GetFuelCode(i), navReport.FuelLevels[i]);
 
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < NavReport.TempSensorCount; i++)
             SetTagData(TagCode.GetTemperatureCode(i), navReport.Temperatures[i]);
 
-        SetTagData("CAN.WT", navReport.CanValues.WorkTime);
-        SetTagData("CAN.FC", navReport.CanValues.FuelCons);
-        SetTagData("CAN.FL", navReport.CanValues.FuelLevel);
-        SetTagData("CAN.ET", navReport.CanValues.EngineTemp);
-        SetTagData("CAN.Km", navReport.CanValues.Kilometerage);
-        SetTagData("CAN.Flags", navReport.CanValues.Flags);
+        SetTagData(TagCode.CAN.WorkTime, navReport.CanValues.WorkTime);
+        SetTagData(TagCode.CAN.FuelCons, navReport.CanValues.FuelCons);
+        SetTagData(TagCode.CAN.FuelLevel, navReport.CanValues.FuelLevel);
+        SetTagData(TagCode.CAN.EngineTemp, navReport.CanValues.EngineTemp);
+        SetTagData(TagCode.CAN.Kilometerage, navReport.CanValues.Kilometerage);
+        SetTagData(TagCode.CAN.Flags, navReport.CanValues.Flags);
     }
 
     /// <summary>
@@ -226,34 +225,34 @@ internal class DevAzimuth51ProLogic : DeviceLogic
             }
         }
 
-        AddTagData("DT", navReport.DateTime.ToOADate());
-        AddTagData("Lat", navReport.Latitude);
-        AddTagData("Lon", navReport.Longitude);
-        AddTagData("S", navReport.Speed);
-        AddTagData("H", navReport.Height);
-        AddTagData("B", navReport.Bearing);
+        AddTagData(TagCode.DateTime, navReport.DateTime.ToOADate());
+        AddTagData(TagCode.Latitude, navReport.Latitude);
+        AddTagData(TagCode.Longitude, navReport.Longitude);
+        AddTagData(TagCode.Speed, navReport.Speed);
+        AddTagData(TagCode.Height, navReport.Height);
+        AddTagData(TagCode.Bearing, navReport.Bearing);
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < NavReport.FlagCount; i++)
             AddTagData(TagCode.GetFlagCode(i), navReport.Flags[i]);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < NavReport.AnalogCount; i++)
             AddTagData(TagCode.GetAnalogCode(i), navReport.AnalogInputs[i]);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < NavReport.CounterCount; i++)
             AddTagData(TagCode.GetCounterCode(i), navReport.Counters[i]);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < NavReport.FuelSensorCount; i++)
             AddTagData(TagCode.GetFuelCode(i), navReport.FuelLevels[i]);
 
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < NavReport.TempSensorCount; i++)
             AddTagData(TagCode.GetTemperatureCode(i), navReport.Temperatures[i]);
 
-        AddTagData("CAN.WT", navReport.CanValues.WorkTime);
-        AddTagData("CAN.FC", navReport.CanValues.FuelCons);
-        AddTagData("CAN.FL", navReport.CanValues.FuelLevel);
-        AddTagData("CAN.ET", navReport.CanValues.EngineTemp);
-        AddTagData("CAN.Km", navReport.CanValues.Kilometerage);
-        AddTagData("CAN.Flags", navReport.CanValues.Flags);
+        AddTagData(TagCode.CAN.WorkTime, navReport.CanValues.WorkTime);
+        AddTagData(TagCode.CAN.FuelCons, navReport.CanValues.FuelCons);
+        AddTagData(TagCode.CAN.FuelLevel, navReport.CanValues.FuelLevel);
+        AddTagData(TagCode.CAN.EngineTemp, navReport.CanValues.EngineTemp);
+        AddTagData(TagCode.CAN.Kilometerage, navReport.CanValues.Kilometerage);
+        AddTagData(TagCode.CAN.Flags, navReport.CanValues.Flags);
 
         // The slice is stamped with the report time, not the reception time, so stored history
         // follows the tracker clock.
