@@ -22,7 +22,7 @@ namespace Scada.Comm.Drivers.DrvBarcodeScanner
                 Name = Locale.IsRussian ?
                     "Кол-во считываний" :
                     "Read count",
-                CnlTypeID = (int)CnlTypeID.Input,
+                CnlTypeID = CnlTypeID.Input,
                 TagCode = TagCode.ReadCount,
                 FormatCode = "N0"
             });
@@ -34,7 +34,7 @@ namespace Scada.Comm.Drivers.DrvBarcodeScanner
                 Name = Locale.IsRussian ?
                     "Время считывания" :
                     "Read time",
-                CnlTypeID = (int)CnlTypeID.Input,
+                CnlTypeID = CnlTypeID.Input,
                 TagCode = TagCode.ReadTime,
                 FormatCode = "DateTime",
                 QuantityCode = "t"

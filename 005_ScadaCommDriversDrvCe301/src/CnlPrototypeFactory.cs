@@ -15,7 +15,7 @@ namespace Scada.Comm.Drivers.DrvCe301
         /// </summary>
         public static List<CnlPrototypeGroup> GetGroups()
         {
-            var sortedGroups = new List<CnlPrototypeGroup>();
+            var groups = new List<CnlPrototypeGroup>();
             // Index 3 is the three-phase total and is reached only by the power loops (i < 4);
             // voltages and currents stop at phase c.
             var names = new string[] { "a", "b", "c", " сум." };
@@ -24,7 +24,7 @@ namespace Scada.Comm.Drivers.DrvCe301
             var tags = new string[] { "a", "b", "c", "sum" };
 
             var group = new CnlPrototypeGroup("Напряжения и токи");
-            sortedGroups.Add(group);
+            groups.Add(group);
             // Voltages come before currents, so the channel order in the group is Ua, Ub, Uc, Ia,
             // Ib, Ic.
             for (int i = 0; i < 3; i++)
@@ -47,7 +47,7 @@ namespace Scada.Comm.Drivers.DrvCe301
                 });
 
             group = new CnlPrototypeGroup("Мощности");
-            sortedGroups.Add(group);
+            groups.Add(group);
             // Four entries give Pa, Pb, Pc and Psum; the same pattern follows for Q.
             for (int i = 0; i < 4; i++)
                 group.CnlPrototypes.Add(new CnlPrototype
@@ -69,7 +69,7 @@ namespace Scada.Comm.Drivers.DrvCe301
                 });
 
             group = new CnlPrototypeGroup("Частота и cos");
-            sortedGroups.Add(group);
+            groups.Add(group);
             group.CnlPrototypes.Add(new CnlPrototype
             {
                 Name = "F",
@@ -88,7 +88,7 @@ namespace Scada.Comm.Drivers.DrvCe301
             });
 
             group = new CnlPrototypeGroup("Энергии");
-            sortedGroups.Add(group);
+            groups.Add(group);
             // The empty first entry makes the untariffed total, e.g. "+Wa" with tag "+Wa", and the
             // others give "+Wa 1 тар." with tag "+Wa_tar1" up to tariff 5.
             names = new string[] { "", " 1 тар.", " 2 тар.", " 3 тар.", " 4 тар.", " 5 тар." };
@@ -137,7 +137,7 @@ namespace Scada.Comm.Drivers.DrvCe301
             }
             // Groups are returned in the order they were added, which is the order the templates
             // are offered.
-            return sortedGroups;
+            return groups;
         }
     }
 }

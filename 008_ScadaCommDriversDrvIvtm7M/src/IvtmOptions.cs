@@ -9,7 +9,7 @@ namespace Scada.Comm.Drivers.DrvIvtm7M;
 /// </summary>
 internal class IvtmOptions
 {
-    private const string IvtmCategoty = "ИВТМ-7М";
+    private const string IvtmCategory = "ИВТМ-7М";
     /// <summary>
     /// Initializes a new instance of the class.
     /// </summary>
@@ -35,7 +35,7 @@ internal class IvtmOptions
     /// <summary>
     /// Gets or sets the protocol version.
     /// </summary>
-    [DisplayName("Версия протокола"), Category(IvtmCategoty)]
+    [DisplayName("Версия протокола"), Category(IvtmCategory)]
     [Description("Версия протокола прибора.")]
     [DefaultValue(ProtocolVersion.Auto)]
     public ProtocolVersion ProtocolVersion { get; set; }
@@ -43,7 +43,7 @@ internal class IvtmOptions
     /// <summary>
     /// Gets or sets a value indicating whether to use legacy format of address.
     /// </summary>
-    [DisplayName("Устаревший адрес"), Category(IvtmCategoty)]
+    [DisplayName("Устаревший адрес"), Category(IvtmCategory)]
     [Description("Использовать устаревший формат адреса.")]
     [DefaultValue(false)]
     [TypeConverter(typeof(Scada.ComponentModel.BooleanConverter))]
@@ -52,7 +52,7 @@ internal class IvtmOptions
     /// <summary>
     /// Gets or sets the duration of lost connection in minutes.
     /// </summary>
-    [DisplayName("Длительность потери связи"), Category(IvtmCategoty)]
+    [DisplayName("Длительность потери связи"), Category(IvtmCategory)]
     [Description("Длительность потери связи для старта чтения архива из прибора, в минутах.")]
     [DefaultValue(60)]
     public int CommLossDuration { get; set; }

@@ -74,8 +74,8 @@ namespace Scada.Comm.Drivers.DrvS2000PP.View
                         CnlTypeID = 2,
                         TagCode = elemConfig.TagCode,
                         EventMask = eventMaskVal,
-                        FormatCode = "BolidState",
-                        OutFormatCode = "BolidCommand",
+                        FormatCode = BolidFormatCode.BolidState,
+                        OutFormatCode = BolidFormatCode.BolidCommand,
                         QuantityCode = "SecState"
                     });
                 }
@@ -91,8 +91,8 @@ namespace Scada.Comm.Drivers.DrvS2000PP.View
                         CnlTypeID = 2,
                         TagCode = elemConfig.TagCode,
                         EventMask = eventMaskVal,
-                        FormatCode = "BolidState",
-                        OutFormatCode = "DisarmArm",
+                        FormatCode = BolidFormatCode.BolidState,
+                        OutFormatCode = BolidFormatCode.DisarmArm,
                         QuantityCode = "SecState"
                     });
                 }

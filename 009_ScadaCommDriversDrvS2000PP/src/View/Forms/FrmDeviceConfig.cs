@@ -92,29 +92,29 @@ public partial class FrmDeviceConfig : Form
     /// Executes an action depending on the sender.
     /// </summary>
     private bool ChooseSource(object sender,
-        object option1, object option2, object option3, object option4,
+        object zoneButton, object sectionButton, object relayButton, object numElemButton,
         out ElemConfig[]? elems, out BindingSource? bs)
     {
         // Picks the element array and binding source that belong to the clicked button, by
-        // comparing references against the four options given in zone, section, relay, numeric
+        // comparing references against the four buttons given in zone, section, relay, numeric
         // order. When the sender matches none of them, both outputs are null and the method
         // returns false, so callers do nothing.
-        if (sender == option1)
+        if (sender == zoneButton)
         {
             elems = config.Zones;
             bs = bsZone;
         }
-        else if (sender == option2)
+        else if (sender == sectionButton)
         {
             elems = config.Sections;
             bs = bsSection;
         }
-        else if (sender == option3)
+        else if (sender == relayButton)
         {
             elems = config.Relays;
             bs = bsRelay;
         }
-        else if (sender == option4)
+        else if (sender == numElemButton)
         {
             elems = config.NumElems;
             bs = bsNumElem;
