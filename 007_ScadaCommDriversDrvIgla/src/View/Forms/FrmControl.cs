@@ -411,10 +411,11 @@ namespace Scada.Comm.Drivers.DrvIgla.View.Forms
             {
                 ReadCmdCode = readCmdCode;
                 WriteCmdCode = writeCmdCode;
-                // Example: the information row (HostLink.Version, 0, 0, "    Версия ПО") has a nonzero read
-                // code, so it gets four more spaces, giving eight leading spaces. Header rows get
-                // none, and parameter rows get four spaces plus HostLink.GetParamName(paramCode)
-                // plus the unit text. FrmParamVal trims this name for its label.
+                // Example: the information row (HostLink.Version, 0, 0, "    Версия ПО") has a
+                // nonzero read code, so it gets four more spaces, giving eight leading spaces.
+                // Header rows get none, and parameter rows get four spaces plus
+                // HostLink.GetParamName(paramCode) plus the unit text. FrmParamVal trims this name
+                // for its label.
                 Name = (readCmdCode == 0 && writeCmdCode == 0 ? "" : "    ") + (paramCode == 0 ? "" : HostLink.GetParamName(paramCode)) + nameOrUnit;
                 ParamCode = paramCode;
                 
